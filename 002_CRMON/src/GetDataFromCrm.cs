@@ -22,11 +22,13 @@ namespace CRMON
 			lastname,
 			fullname,
 			telephone1,
+			address1_telephone1,
 			address1_line1,
 			address1_line2,
 			city,
 			state,
 			country,
+			address1_composite,
 			emailaddress1
         }
 

@@ -141,7 +141,7 @@ namespace InitiateProcess
         {
             int selectedItem;
 
-            string onActivePageID = _Utils.GetActiveObjectID(Utilities.objectType.page, _AppName);
+            string onActivePageID = _Utils.GetActiveObjectID(Utilities.objectType.Page, _AppName);
 
             try
             {
@@ -270,7 +270,7 @@ namespace InitiateProcess
                 return;
             }
 
-            string attachmentName = _Utils.PublishNotes("_onCrm.one", selectedItem, Utilities.publishType.localFolder, _AppName);
+            string attachmentName = _Utils.PublishNotes("_onCrm.one", selectedItem, Utilities.publishType.msOneNote, _AppName);
 
             // An empty name means no file was published, so nothing is uploaded.
             if (attachmentName != "")
@@ -444,11 +444,11 @@ namespace InitiateProcess
             switch (eType)
             {
                 case GetDataFromCrm.entityType.contact:
-                    _Crm2On.SendEntityToOneNote(entityId, ExportToOneNote.entityType.Contact, _AppName);
+                    _Crm2On.SendEntityToOneNote(entityId, ExportToOneNote.entityType.contact, _AppName);
                     break;
 
                 case GetDataFromCrm.entityType.account:
-                    _Crm2On.SendEntityToOneNote(entityId, ExportToOneNote.entityType.Account, _AppName);
+                    _Crm2On.SendEntityToOneNote(entityId, ExportToOneNote.entityType.account, _AppName);
                     break;
             }
         }

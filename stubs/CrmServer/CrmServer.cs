@@ -69,6 +69,7 @@ namespace CrmServer
                 }
                 using (HttpListenerResponse response = context.Response)
                 {
+                    response.KeepAlive = false;
                     try
                     {
                         Answer(context.Request, response);

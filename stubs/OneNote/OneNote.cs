@@ -131,7 +131,7 @@ namespace Microsoft.Office.Interop.OneNote
             XElement published = Find(Load(), bstrHierarchyID, ObjectMissing);
             if (published.Name == one + "Page" && pfPublishFormat == PublishFormat.pfOneNote)
             {
-                published = new XElement(one + "Section", new XAttribute("name", (string)published.Attribute("name")), published);
+                published = new XElement(one + "Section", new XAttribute("name", (string)published.Attribute("name")), new XAttribute("ID", NewID()), published);
             }
             File.WriteAllText(Local(bstrTargetFilePath), Xml(published));
         }

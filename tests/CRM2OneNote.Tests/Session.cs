@@ -28,8 +28,7 @@ namespace CRM2OneNote.Tests
         public readonly CrmServer.Server Server;
         public List<string> Messages = new List<string>();
         public Form Form;
-        Thread thread;
-        readonly HashSet<Form> answered = new HashSet<Form>();
+        public Thread Thread;
 
         public Session()
         {
@@ -75,14 +74,14 @@ namespace CRM2OneNote.Tests
         public void Open(Func<Form> create)
         {
             ManualResetEvent shown = new ManualResetEvent(false);
-            thread = new Thread(() =>
+            Thread = new Thread(() =>
             {
                 Form = create();
                 Form.Shown += (s, e) => shown.Set();
                 System.Windows.Forms.Application.Run(Form);
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
+            Thread.SetApartmentState(ApartmentState.STA);
+            Thread.Start();
             Assert.True(shown.WaitOne(30000), "the form did not open");
         }
 
@@ -107,8 +106,9 @@ namespace CRM2OneNote.Tests
         }
 
         /// <summary>
-        /// Clicks the named button of the form and answers the dialogs it opens, one answer each,
-        /// in order; fails on a dialog with no answer left, or an answer with no dialog.
+        /// Clicks the named button of the form and answers the dialogs it opens, one answer each
+        /// time a dialog comes to the top, in order; fails on a dialog with no answer left, or an
+        /// answer with no dialog.
         /// </summary>
         public void Click(string button, params Action<Form>[] answers)
         {
@@ -121,18 +121,20 @@ namespace CRM2OneNote.Tests
                 done.Set();
             }));
             int next = 0;
+            Form answered = null;
             DateTime deadline = DateTime.Now.AddSeconds(60);
             while (!done.WaitOne(100))
             {
-                Form dialog = OnForm(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible && !answered.Contains(f)));
-                if (dialog != null)
+                Form dialog = OnForm(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible));
+                if (dialog != null && dialog != answered)
                 {
-                    answered.Add(dialog);
-                    string text = Text(dialog);
+                    string text = OnForm(() => Text(dialog));
                     Messages.Add(text);
                     Assert.True(next < answers.Length, "a dialog with no answer: " + text);
-                    Form.Invoke((Action)(() => answers[next++](dialog)));
+                    Action<Form> answer = answers[next++];
+                    Form.BeginInvoke((Action)(() => answer(dialog)));
                 }
+                answered = dialog;
                 Assert.True(DateTime.Now < deadline, "the click did not end");
             }
             if (error != null)
@@ -164,10 +166,10 @@ namespace CRM2OneNote.Tests
 
         public void Dispose()
         {
-            if (Form != null && thread.IsAlive)
+            if (Form != null && Thread.IsAlive)
                 Form.Invoke((Action)Form.Close);
-            if (thread != null)
-                thread.Join(10000);
+            if (Thread != null)
+                Thread.Join(10000);
             Server.Stop();
             Directory.Delete(Dir, true);
         }

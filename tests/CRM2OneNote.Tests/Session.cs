@@ -116,7 +116,14 @@ namespace CRM2OneNote.Tests
             ManualResetEvent done = new ManualResetEvent(false);
             Form.BeginInvoke((Action)(() =>
             {
-                try { Control<Button>(Form, button).PerformClick(); }
+                try
+                {
+                    Button clicked = Control<Button>(Form, button);
+                    for (Control c = clicked; c != null; c = c.Parent)
+                        if (c is TabPage)
+                            ((TabControl)c.Parent).SelectedTab = (TabPage)c;
+                    clicked.PerformClick();
+                }
                 catch (Exception e) { error = e; }
                 done.Set();
             }));

@@ -25,6 +25,10 @@ namespace CRMON
         /// </summary>
         public string[,] GetEntityFromOneNote(bool _WarnIfPreviouslyCreated, string callingAppName)
         {
+            // The choice made in ExistingEntityWarning holds only for the table it was made for.
+            _CreateEntity = 0;
+            _CancelCreateUpdateForm = 0;
+
             //Start the onenote app and get the active page id
             OneNote.Application onApp = new OneNote.ApplicationClass();
             string pageId = _Utils.GetActiveObjectID(Utilities.objectType.Page, callingAppName);

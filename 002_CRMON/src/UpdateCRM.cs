@@ -124,7 +124,7 @@ namespace CRMON
         }
         
         /// <summary>
-        /// Same flow as CreateContact; its failure message still says contact.
+        /// Same flow as CreateContact.
         /// </summary>
         public Guid CreateAccount(CrmService service, account crmAccount, string[,] accountData, string callingAppName)
         {
@@ -144,7 +144,7 @@ namespace CRMON
             }
             catch (Exception)
             {
-                _Utils.ShowMessage("Unable to create contact in CRM.", MessageBoxIcon.Error, callingAppName);
+                _Utils.ShowMessage("Unable to create account in CRM.", MessageBoxIcon.Error, callingAppName);
             }
 
             #endregion
@@ -206,10 +206,11 @@ namespace CRMON
 
         /// <summary>
         /// Shows the account picker modally; the dialog is expected to set _AccountId on this
-        /// instance. Returns whatever _AccountId held if nothing is chosen.
+        /// instance. Returns Guid.Empty if nothing is chosen.
         /// </summary>
         public Guid GetAccountID(CrmService service, Guid contactId, string callingAppName)
         {
+            _AccountId = Guid.Empty;
             GetDataFromCrm _CrmAccount = new GetDataFromCrm();
             BusinessEntity[] entity = _CrmAccount.GetEntities(GetDataFromCrm.entityType.account, callingAppName);
             AccountList frmAccList = new AccountList(this, entity, service);

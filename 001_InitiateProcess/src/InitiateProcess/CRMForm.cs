@@ -386,6 +386,14 @@ namespace InitiateProcess
                 customer.type = (EntityName.account).ToString();
 
                 crmContact.parentcustomerid = customer;
+
+                // Sends the association, unless the account list was cancelled.
+                if (associateAccountId != Guid.Empty)
+                {
+                    crmContact.contactid = new Key();
+                    crmContact.contactid.Value = contactId;
+                    service.Update(crmContact);
+                }
             }
 
             // Guid.Empty from CreateContact means the creation failed.

@@ -125,7 +125,7 @@ namespace CRM2OneNote.Tests
             Click("sendToOneNoteBttn");
             Assert.Equal(2, Notebook.Root.Elements(one + "Notebook").Count());
             Assert.Equal("Meeting with Ann Lee", CurrentPage.Element(one + "Title").Value);
-            Assert.Same(Notebook.Root.Elements().Last().Name, CurrentPage.Parent.Parent.Name);
+            Assert.Equal((string)Notebook.Root.Elements().Last().Attribute("ID"), (string)CurrentPage.Parent.Parent.Attribute("ID"));
         }
 
         [Fact]

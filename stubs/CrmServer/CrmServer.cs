@@ -131,8 +131,8 @@ namespace CrmServer
                 case "Create":
                     return Result(method, null, (string)Add(call.Element(crm + "entity"), TypeOf(call.Element(crm + "entity"))).Elements().First());
                 case "Retrieve":
-                    return Result(method, TypeOf(Find((string)call.Element(crm + "entityName"), (string)call.Element(crm + "id"))),
-                        Columns(Find((string)call.Element(crm + "entityName"), (string)call.Element(crm + "id")), call.Element(crm + "columnSet")));
+                    XElement found = Find((string)call.Element(crm + "entityName"), (string)call.Element(crm + "id"));
+                    return Result(method, TypeOf(found), Columns(found, call.Element(crm + "columnSet")));
                 case "RetrieveMultiple":
                     return Result(method, null, Collection(call.Element(crm + "query"), false));
                 case "Update":

@@ -119,7 +119,7 @@ namespace CRM2OneNote.Tests
             Open();
             Click("getAccountsBttn");
             Select(0);
-            Click("attchFileBttn", f => { Control<RadioButton>(f, "notebookRdoBttn").Checked = true; Press("OK")(f); }, Press("OK"));
+            Click("attchFileBttn", Choose("notebookRdoBttn"), Press("OK"));
             Assert.Equal("_onCrm.onepkg", (string)Crm.Element(crm + "annotation").Element(crm + "filename"));
 
             Click("sendToOneNoteBttn");

@@ -23,20 +23,11 @@ namespace CRM2OneNote.Tests
             File.WriteAllText(NotebookFile, xml);
         }
 
-        static Action<Form> Choose(string radioButton)
-        {
-            return f =>
-            {
-                f.Controls.Find(radioButton, true).OfType<RadioButton>().Single().Checked = true;
-                Press("OK")(f);
-            };
-        }
-
         static Action<Form> PickAccount(int index)
         {
             return f =>
             {
-                f.Controls.Find("accountLstBx", true).OfType<ListBox>().Single().SelectedIndex = index;
+                Control<ListBox>(f, "accountLstBx").SelectedIndex = index;
                 Press("OK")(f);
             };
         }

@@ -68,15 +68,10 @@ namespace CRM2OneNote.Tests
 
         public void Open()
         {
-            Open(() => new InitiateProcess.CRMForm());
-        }
-
-        public void Open(Func<Form> create)
-        {
             ManualResetEvent shown = new ManualResetEvent(false);
             Thread = new Thread(() =>
             {
-                Form = create();
+                Form = new InitiateProcess.CRMForm();
                 Form.Shown += (s, e) => shown.Set();
                 System.Windows.Forms.Application.Run(Form);
             });
@@ -85,7 +80,7 @@ namespace CRM2OneNote.Tests
             Assert.True(shown.WaitOne(30000), "the form did not open");
         }
 
-        public T Control<T>(Control parent, string name) where T : Control
+        public static T Control<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
         }
@@ -164,6 +159,18 @@ namespace CRM2OneNote.Tests
         public static Action<Form> Press(string text)
         {
             return f => Buttons(f).First(b => b.Text.Replace("&", "") == text).PerformClick();
+        }
+
+        /// <summary>
+        /// Checks the dialog's radio button with this name and presses OK.
+        /// </summary>
+        public static Action<Form> Choose(string radioButton)
+        {
+            return f =>
+            {
+                Control<RadioButton>(f, radioButton).Checked = true;
+                Press("OK")(f);
+            };
         }
 
         static IEnumerable<Button> Buttons(Control parent)

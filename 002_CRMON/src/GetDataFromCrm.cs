@@ -137,7 +137,7 @@ namespace CRMON
                 getServiceUrl.ShowDialog();
                 // if the user cancels out of the form, we'll keep re-showing the dialog
                 // until they select and update the values
-                while ((this._CrmWebServiceRootUrl == "http://"))
+                while ((this._CrmWebServiceRootUrl == ""))
                 {
                     getServiceUrl.ShowDialog();
                 }

@@ -37,8 +37,8 @@ namespace CRM2OneNote.Tests
         {
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\CRM2OneNote");
             Open();
-            Click("getContactBttn", EnterUrl(""), Press("OK"), EnterUrl(Url));
-            Assert.Equal("Please enter a URL!", Messages[1]);
+            Click("getContactBttn", Press("Cancel"), EnterUrl(""), Press("OK"), EnterUrl(Url));
+            Assert.Equal("Please enter a URL!", Messages[2]);
             Assert.Equal(Url + "//MSCRMServices", Registry.CurrentUser.OpenSubKey(@"Software\CRM2OneNote").GetValue("PlatformRoot"));
             Assert.Equal(2, Rows().Length);
 

@@ -123,12 +123,26 @@ namespace CRM2OneNote.Tests
                 done.Set();
             }));
             int next = 0;
+            // The dialog answered last; forgotten when it hides, so that a dialog shown again is answered again.
             Form answered = null;
+            EventHandler hidden = (s, e) => { if (s == answered && !answered.Visible) answered = null; };
             DateTime deadline = DateTime.Now.AddSeconds(60);
             while (!done.WaitOne(100))
             {
-                Form dialog = OnForm(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible));
-                if (dialog != null && dialog != answered)
+                Form dialog = OnForm(() =>
+                {
+                    Form top = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible);
+                    if (top == answered)
+                        return null;
+                    answered = top;
+                    if (top != null)
+                    {
+                        top.VisibleChanged -= hidden;
+                        top.VisibleChanged += hidden;
+                    }
+                    return top;
+                });
+                if (dialog != null)
                 {
                     string text = OnForm(() => Text(dialog));
                     Messages.Add(text);

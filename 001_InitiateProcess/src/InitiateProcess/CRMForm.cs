@@ -387,8 +387,8 @@ namespace InitiateProcess
 
                 crmContact.parentcustomerid = customer;
 
-                // Sends the association, unless the account list was cancelled.
-                if (associateAccountId != Guid.Empty)
+                // Sends the association, unless the account list was cancelled or the contact was not created.
+                if (associateAccountId != Guid.Empty && contactId != Guid.Empty)
                 {
                     crmContact.contactid = new Key();
                     crmContact.contactid.Value = contactId;

@@ -45,8 +45,15 @@ namespace CRM2OneNote.Tests
             File.Copy(Path.Combine(samples, "CrmServer", "sample-data.xml"), CrmFile);
             Server = new CrmServer.Server(port, CrmFile);
             Server.Start();
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\CRM2OneNote");
+            keyExisted = key != null;
+            platformRoot = keyExisted ? key.GetValue("PlatformRoot") : null;
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\CRM2OneNote").SetValue("PlatformRoot", Url + "//MSCRMServices");
         }
+
+        // The program's registry setting as the test found it, put back on Dispose.
+        readonly bool keyExisted;
+        readonly object platformRoot;
 
         public string NotebookFile { get { return Path.Combine(Dir, "notebook.xml"); } }
         public string CrmFile { get { return Path.Combine(Dir, "crm.xml"); } }
@@ -150,7 +157,6 @@ namespace CRM2OneNote.Tests
                     Action<Form> answer = answers[next++];
                     Form.BeginInvoke((Action)(() => answer(dialog)));
                 }
-                answered = dialog;
                 Assert.True(DateTime.Now < deadline, "the click did not end");
             }
             if (error != null)
@@ -200,6 +206,12 @@ namespace CRM2OneNote.Tests
                 Thread.Join(10000);
             Server.Stop();
             Directory.Delete(Dir, true);
+            if (!keyExisted)
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\CRM2OneNote", false);
+            else if (platformRoot == null)
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\CRM2OneNote").DeleteValue("PlatformRoot", false);
+            else
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\CRM2OneNote").SetValue("PlatformRoot", platformRoot);
         }
     }
 }

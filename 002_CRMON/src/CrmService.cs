@@ -143,7 +143,7 @@ namespace crmON.crmsvc_welsatia
     {
         public Key accountid;
         public Lookup primarycontactid;
-        public string name, accountnumber, description, emailaddress1, fax, telephone1, websiteurl, ftpsiteurl, sic, stockexchange;
+        public string name, accountnumber, description, emailaddress1, fax, telephone1, websiteurl, ftpsiteurl, sic, tickersymbol;
         public string address1_name, address1_line1, address1_line2, address1_line3, address1_postofficebox, address1_city, address1_county;
         public string address1_stateorprovince, address1_postalcode, address1_country, address1_primarycontactname, address1_fax;
         public string address1_telephone1, address1_upszone;

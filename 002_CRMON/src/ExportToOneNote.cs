@@ -35,6 +35,7 @@ namespace CRMON
                 catch (Exception inner)
                 {
                     _Utils.ShowMessage(inner.Message, System.Windows.Forms.MessageBoxIcon.Error, callingAppName);
+                    return;
                 }
 
             }
@@ -94,7 +95,7 @@ namespace CRMON
                     fieldVal = GetAccountData(ac, rowData[currentRow], service, callingAppName);
                     if (rowData[currentRow].ToLower() == "account name")
                     {
-                        pageTitle = "<one:Title><one:OE><one:T>" + ac.name + "</one:T></one:OE></one:Title>";
+                        pageTitle = "<one:Title><one:OE><one:T>" + System.Security.SecurityElement.Escape(ac.name) + "</one:T></one:OE></one:Title>";
                     }
                 }                 
            
@@ -150,7 +151,7 @@ namespace CRMON
             "       <one:OEChildren>" +
             "        <one:OE>" +
             "         <one:Meta name=\"crmID\" content=\"" + strContactID + "\" />" +
-            "         <one:T>" + strContent + "</one:T>" +
+            "         <one:T>" + System.Security.SecurityElement.Escape(strContent) + "</one:T>" +
             "        </one:OE>" +
             "       </one:OEChildren>" +
             "      </one:Cell>" +
@@ -381,7 +382,7 @@ namespace CRMON
                     break;
 
                 case "website":
-                    strRtn = "<![CDATA[" + acct.websiteurl + "]]>";
+                    strRtn = acct.websiteurl;
                     break;
 
                 case "primarycontact":

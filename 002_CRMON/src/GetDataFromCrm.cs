@@ -120,15 +120,20 @@ namespace CRMON
                 Microsoft.Win32.RegistryKey key =
                     Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\" + this._ProductName);
                 key.SetValue("PlatformRoot", develCrmClientKey.GetValue(this.platformRootValue));
+                key.Close();
                 currentUserCrmClientKey =
                     Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\" + this._ProductName);
             }
+
+            if (develCrmClientKey != null)
+                develCrmClientKey.Close();
 
             // If our own configuration is present, then use it.
             if (currentUserCrmClientKey != null)
             {
                 string platformRoot = currentUserCrmClientKey.GetValue(this.platformRootValue).ToString();
                 this._CrmWebServiceRootUrl = string.Format("{0}/2006/", platformRoot);
+                currentUserCrmClientKey.Close();
             }
             else
             {
@@ -347,6 +352,7 @@ namespace CRMON
                         {
                             break;
                         }
+                        note = null;
                     }
                 }//End for
             }

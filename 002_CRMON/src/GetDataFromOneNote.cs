@@ -105,6 +105,7 @@ namespace CRMON
                                 {
                                     ExistingContact.ExistingEntityWarning ew = new ExistingContact.ExistingEntityWarning(this, callingAppName);
                                     ew.ShowDialog();
+                                    ew.Dispose();
 
                                     // Leaving _CreateEntity at zero after the dialog cancels the
                                     // whole read, even for rows already collected.
@@ -213,8 +214,9 @@ namespace CRMON
                 {
                     if(metaElement.Name == "one:Meta")
                     {
-                        OE.RemoveChild(metaElement);
+                        XmlElement removed = metaElement;
                         metaElement = (XmlElement)metaElement.NextSibling;
+                        OE.RemoveChild(removed);
                     }
                     else
                     {

@@ -151,18 +151,19 @@ namespace crmON
 			// Set up custom entry into the registry for the URL
 			RegistryKey crmKey = Registry.CurrentUser.CreateSubKey(@"Software\" + _ReturningUrl._ProductName);
 
-			crmKey.SetValue("PlatformRoot", urlTxtBx.Text + "//MSCRMServices");
+			crmKey.SetValue("PlatformRoot", urlTxtBx.Text.TrimEnd('/') + "/MSCRMServices");
+			crmKey.Close();
 
 			// Check to see if the last character is a "/" and handle appropriately
 			bool isLastCharSlash = urlTxtBx.Text.EndsWith("/");
 
 			if (!isLastCharSlash)
             {
-               _ReturningUrl._CrmWebServiceRootUrl = string.Format(urlTxtBx.Text + "/MSCRMServices/2006/", urlTxtBx.Text + "/MSCRMServices/");
+               _ReturningUrl._CrmWebServiceRootUrl = string.Format("{0}2006/", urlTxtBx.Text + "/MSCRMServices/");
 			}
 			else
 			{
-               _ReturningUrl._CrmWebServiceRootUrl = string.Format(urlTxtBx.Text + "MSCRMServices/2006/", urlTxtBx.Text + "MSCRMServices/");
+               _ReturningUrl._CrmWebServiceRootUrl = string.Format("{0}2006/", urlTxtBx.Text + "MSCRMServices/");
 			}
 
 			this.Close();

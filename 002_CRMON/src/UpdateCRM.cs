@@ -50,7 +50,7 @@ namespace CRMON
             }
             catch(Exception)
             {
-                _Utils.ShowMessage("Unable to create contact in CRM.", MessageBoxIcon.Error, callingAppName);
+                _Utils.ShowMessage(newContactId == Guid.Empty ? "Unable to create contact in CRM." : "Contact created in CRM, but unable to add its note.", MessageBoxIcon.Error, callingAppName);
             }
             
             #endregion
@@ -144,7 +144,7 @@ namespace CRMON
             }
             catch (Exception)
             {
-                _Utils.ShowMessage("Unable to create account in CRM.", MessageBoxIcon.Error, callingAppName);
+                _Utils.ShowMessage(newAccountId == Guid.Empty ? "Unable to create account in CRM." : "Account created in CRM, but unable to add its note.", MessageBoxIcon.Error, callingAppName);
             }
 
             #endregion
@@ -216,6 +216,7 @@ namespace CRMON
             AccountList frmAccList = new AccountList(this, entity, service);
 
             frmAccList.ShowDialog();
+            frmAccList.Dispose();
 
             return _AccountId;
 
@@ -815,22 +816,22 @@ namespace CRMON
                         c.sic = s[i, 1];
                         break;
                     #endregion
-                    #region Stock Exchange
-                    // All ticker-style labels fill the stockexchange field.
+                    #region Ticker Symbol
+                    // All ticker-style labels fill the tickersymbol field.
                     case "stockticker":
-                        c.stockexchange = s[i, 1];
+                        c.tickersymbol = s[i, 1];
                         break;
                     case "stock":
-                        c.stockexchange = s[i, 1];
+                        c.tickersymbol = s[i, 1];
                         break;
                     case "ticker":
-                        c.stockexchange = s[i, 1];
+                        c.tickersymbol = s[i, 1];
                         break;
                     case "tickersymbol":
-                        c.stockexchange = s[i, 1];
+                        c.tickersymbol = s[i, 1];
                         break;
                     case "stocksymbol":
-                        c.stockexchange = s[i, 1];
+                        c.tickersymbol = s[i, 1];
                         break;
                     #endregion
                     #region Telephone 1

@@ -204,7 +204,7 @@ namespace CRMON
 
       /// <summary>
       /// Returns the OneNote ID of the currently viewed object of the given kind, or null after
-      /// telling the user when none is marked as viewed.
+      /// telling the user when the hierarchy can't be read or none is marked as viewed.
       /// </summary>
       public string GetActiveObjectID(Utilities.objectType obj, string callingAppName)
       {
@@ -221,6 +221,7 @@ namespace CRMON
          catch (Exception ex)
          {
             this.ShowMessage(ex.Message, MessageBoxIcon.Error, callingAppName);
+            return null;
          }
 
          // Load the OneNote page. 
@@ -279,9 +280,6 @@ namespace CRMON
             if (Convert.ToInt32(enm.Current) < 48 || Convert.ToInt32(enm.Current) > 122)
             {
                content = content.Remove(i, 1);
-               enm.MoveNext();
-
-               ++i;
             }
             else if (Convert.ToInt32(enm.Current) == 58)
             {
@@ -394,7 +392,7 @@ namespace CRMON
 
       /// <summary>
       /// Asks the user for the scope, exports the active page, section or notebook to %temp%, and
-      /// returns the file path. It returns "" when the user cancels.
+      /// returns the file path. It returns "" when the user cancels or nothing of that kind is viewed.
       /// </summary>
       public string PublishNotes(string fileName, int iIndex, publishType pt, string callingAppName)
       {         
@@ -440,27 +438,27 @@ namespace CRMON
          }
 
          string activeObjectID = this.GetActiveObjectID(oType, callingAppName);
+         if (activeObjectID == null)
+            return "";
 
-         // Keeps the first dot-separated part and appends parts 1 to Length-3 with no dots.
-         // "a.b.c.d" gives "ab", and a name with three or fewer parts keeps only its first part.
+         // Drops the extension and the other dots: "a.b.c.d" gives "abc".
          string[] arr = fileName.Split('.');
 
          string strippedFileName = arr[0];
 
-         for (int i = 1; i < arr.Length - 2; i++)
+         for (int i = 1; i < arr.Length - 1; i++)
          {
             strippedFileName += arr[i];
          }
 
          fileName = strippedFileName;
 
-         if (System.IO.File.Exists(filePath))
-            System.IO.File.Delete(filePath);
-
          // A notebook is always exported as a .onepkg package, whatever format pt asks for.
          if (oType == Utilities.objectType.Notebook)
          {
             filePath = temp + @"\" + fileName + ".onepkg";
+            if (System.IO.File.Exists(filePath))
+               System.IO.File.Delete(filePath);
             oneNote.Publish(activeObjectID, filePath, PublishFormat.pfOneNotePackage, null);
          }
          else
@@ -469,18 +467,26 @@ namespace CRMON
             {
                case publishType.PDF:
                   filePath = temp + @"\" + fileName + ".pdf";
+                  if (System.IO.File.Exists(filePath))
+                     System.IO.File.Delete(filePath);
                   oneNote.Publish(activeObjectID, filePath, PublishFormat.pfPDF, null);
                   break;
                case publishType.msWord:
                   filePath = temp + @"\" + fileName + ".doc";
+                  if (System.IO.File.Exists(filePath))
+                     System.IO.File.Delete(filePath);
                   oneNote.Publish(activeObjectID, filePath, PublishFormat.pfWord, null);
                   break;
                case publishType.HTML:
                   filePath = temp + @"\" + fileName + ".mht";
+                  if (System.IO.File.Exists(filePath))
+                     System.IO.File.Delete(filePath);
                   oneNote.Publish(activeObjectID, filePath, PublishFormat.pfMHTML, null);
                   break;
                case publishType.msOneNote:
                   filePath = temp + @"\" + fileName + ".one";
+                  if (System.IO.File.Exists(filePath))
+                     System.IO.File.Delete(filePath);
                   oneNote.Publish(activeObjectID, filePath, PublishFormat.pfOneNote, null);
                   break;
                // An unlisted format exports nothing and returns "".

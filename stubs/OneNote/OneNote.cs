@@ -38,7 +38,7 @@ namespace Microsoft.Office.Interop.OneNote
         static readonly XNamespace one = "http://schemas.microsoft.com/office/onenote/2007/onenote";
 
         // OneNote's error codes, which Utilities.ShowMessage turns into messages.
-        const string MalformedXml = "0x80042000", SectionMissing = "0x80042004", PageMissing = "0x80042005", ObjectMissing = "0x80042014";
+        const string MalformedXml = "0x80042000", SectionMissing = "0x80042004", PageMissing = "0x80042005", ObjectMissing = "0x80042014", FileExists = "0x8004201a";
 
         static string FilePath { get { return Path.GetFullPath(Environment.GetEnvironmentVariable("ONENOTE_STANDIN_FILE")); } }
 
@@ -124,11 +124,13 @@ namespace Microsoft.Office.Interop.OneNote
 
         /// <summary>
         /// Writes the object's XML to the file; a page published as a .one file is a section
-        /// holding that page, as OneNote writes it.
+        /// holding that page, as OneNote writes it. As OneNote does, it refuses a file that exists.
         /// </summary>
         public void Publish(string bstrHierarchyID, string bstrTargetFilePath, PublishFormat pfPublishFormat, string bstrCLSIDofExporter)
         {
             XElement published = Find(Load(), bstrHierarchyID, ObjectMissing);
+            if (File.Exists(Local(bstrTargetFilePath)))
+                throw Error(FileExists);
             if (published.Name == one + "Page" && pfPublishFormat == PublishFormat.pfOneNote)
             {
                 published = new XElement(one + "Section", new XAttribute("name", (string)published.Attribute("name")), new XAttribute("ID", NewID()), published);

@@ -39,7 +39,7 @@ namespace CRM2OneNote.Tests
             Open();
             Click("getContactBttn", Press("Cancel"), EnterUrl(""), Press("OK"), EnterUrl(Url));
             Assert.Equal("Please enter a URL!", Messages[2]);
-            Assert.Equal(Url + "//MSCRMServices", Registry.CurrentUser.OpenSubKey(@"Software\CRM2OneNote").GetValue("PlatformRoot"));
+            Assert.Equal(Url + "/MSCRMServices", Registry.CurrentUser.OpenSubKey(@"Software\CRM2OneNote").GetValue("PlatformRoot"));
             Assert.Equal(2, Rows().Length);
 
             Click("getAccountsBttn");
@@ -59,7 +59,7 @@ namespace CRM2OneNote.Tests
         {
             Open();
             Click("getAccountsBttn");
-            Assert.Equal(new[] { "Contoso Ltd|1 Harbour Road, Seaport, 10001|555-0101", "Fabrikam Inc|20 Mill Lane, Riverton|555-0201" }, Rows());
+            Assert.Equal(new[] { "Contoso Ltd|1 Harbour Road, Seaport, 10001|555-0101", "Fabrikam & Co|20 Mill Lane, Riverton|555-0201" }, Rows());
         }
 
         [Fact]
@@ -86,9 +86,9 @@ namespace CRM2OneNote.Tests
             Click("sendToOneNoteBttn");
 
             XElement page = CurrentPage;
-            Assert.Equal("Fabrikam Inc", page.Element(one + "Title").Value);
+            Assert.Equal("Fabrikam & Co", page.Element(one + "Title").Value);
             Assert.Equal("Contacts", (string)page.Parent.Attribute("name"));
-            Assert.Contains(page.Descendants(one + "Row"), r => r.Value == "Account Name:Fabrikam Inc");
+            Assert.Contains(page.Descendants(one + "Row"), r => r.Value == "Account Name:Fabrikam & Co");
         }
 
         [Fact]
@@ -97,6 +97,7 @@ namespace CRM2OneNote.Tests
             Open();
             Click("getContactBttn");
             Select(0);
+            File.WriteAllText(Path.Combine(Dir, "_onCrm.one"), "an earlier export");
             Click("attchFileBttn", Press("OK"), Press("OK"));
             Assert.Equal("Notes successfully uploaded!", Messages[1]);
             XElement note = Crm.Elements(crm + "annotation").Single();

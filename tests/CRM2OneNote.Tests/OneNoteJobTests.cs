@@ -68,6 +68,7 @@ namespace CRM2OneNote.Tests
         [Fact]
         public void ATableBecomesAContactWithItsNoteAndAccount()
         {
+            EditNotebook("Day phone:", "Day phone :");
             Open();
             Click("createContactBttn", Press("Yes"), PickAccount(1), Press("OK"));
             Assert.Equal("Contact created successfully in CRM!", Messages[2]);

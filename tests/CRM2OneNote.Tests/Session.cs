@@ -48,7 +48,7 @@ namespace CRM2OneNote.Tests
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\CRM2OneNote");
             keyExisted = key != null;
             platformRoot = keyExisted ? key.GetValue("PlatformRoot") : null;
-            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\CRM2OneNote").SetValue("PlatformRoot", Url + "//MSCRMServices");
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\CRM2OneNote").SetValue("PlatformRoot", Url + "/MSCRMServices");
         }
 
         // The program's registry setting as the test found it, put back on Dispose.

@@ -10,7 +10,7 @@ namespace crmON
 
         crmsvc_welsatia.CrmService _Service;
         crmsvc_welsatia.BusinessEntity[] _DynamicEntities;
-        CRMON.UpdateCRM _AccountId;        
+        CRMON.UpdateCRM _ReturningAccountId;        
 
         private System.Windows.Forms.ListBox accountLstBx;
         private System.Windows.Forms.Label associateLbl;
@@ -25,7 +25,7 @@ namespace crmON
         public AccountList(CRMON.UpdateCRM aid, crmsvc_welsatia.BusinessEntity[] be, crmsvc_welsatia.CrmService s)
 		{
 
-            _AccountId = aid;
+            _ReturningAccountId = aid;
             _Service = s;
             _DynamicEntities = be;
 		
@@ -60,7 +60,7 @@ namespace crmON
             crmsvc_welsatia.DynamicEntity account = (crmsvc_welsatia.DynamicEntity)_DynamicEntities[index];
 
 
-            _AccountId._AccountId = new Guid(GetAcctProperty(account, "accountid"));
+            _ReturningAccountId._AccountId = new Guid(GetAcctProperty(account, "accountid"));
 
             this.Close();
         }

@@ -168,12 +168,12 @@ namespace CRMON
             string oneNoteID;
 
             string sep = ".";
-            string attachmentType = "";
+            string fileExtension = "";
 
             char[] separtor = sep.ToCharArray();
             string[] strArry = fileName.Split(separtor);
             
-            attachmentType = strArry[strArry.Length - 1];
+            fileExtension = strArry[strArry.Length - 1];
 
             if (fileName != "")
             {
@@ -190,7 +190,7 @@ namespace CRMON
                 }
                 if (System.IO.File.Exists(fileName))
                 {
-                    if (attachmentType == "one")
+                    if (fileExtension == "one")
                     {
                         oApp.OpenHierarchy(fileName, null, out oneNoteID, Microsoft.Office.Interop.OneNote.CreateFileType.cftNone);
                         oApp.NavigateTo(oneNoteID, null, false);
@@ -323,10 +323,10 @@ namespace CRMON
                 
 
                 case "notes":
-                    crmON.crmsvc_welsatia.annotation oNoteBook = _crm.GetOneNoteAnnotation(service, cntct.contactid.Value, callingAppName) ;
-                    if (oNoteBook != null)
+                    crmON.crmsvc_welsatia.annotation note = _crm.GetOneNoteAnnotation(service, cntct.contactid.Value, callingAppName) ;
+                    if (note != null)
                     {                        
-                        strRtn = oNoteBook.notetext;
+                        strRtn = note.notetext;
                     }
                     break;
 
@@ -394,10 +394,10 @@ namespace CRMON
                
 
                 case "notes":
-                    crmON.crmsvc_welsatia.annotation oNoteBook = _crm.GetOneNoteAnnotation(service, acct.accountid.Value, callingAppName) ;
-                    if (oNoteBook != null)
+                    crmON.crmsvc_welsatia.annotation note = _crm.GetOneNoteAnnotation(service, acct.accountid.Value, callingAppName) ;
+                    if (note != null)
                     {                   
-                        strRtn = oNoteBook.notetext;
+                        strRtn = note.notetext;
                     }
                     break;
 

@@ -44,12 +44,12 @@ namespace CRMON
 
             crmON.crmsvc_welsatia.BusinessEntity[] _DynamicEntities = GetEntities(eType, callingAppName) ;
 
-            crmON.crmsvc_welsatia.DynamicEntity testMoniker = (crmON.crmsvc_welsatia.DynamicEntity)_DynamicEntities[index];
+            crmON.crmsvc_welsatia.DynamicEntity dynamicEntity = (crmON.crmsvc_welsatia.DynamicEntity)_DynamicEntities[index];
 
-            for (int i = 0; i < testMoniker.Properties.Length; i++)
+            for (int i = 0; i < dynamicEntity.Properties.Length; i++)
             {
 
-                crmON.crmsvc_welsatia.Property p = testMoniker.Properties[i];
+                crmON.crmsvc_welsatia.Property p = dynamicEntity.Properties[i];
                 
                 if (eRequestedData.ToString() == p.Name)
                 {
@@ -93,9 +93,9 @@ namespace CRMON
 
             try
             {
-                crmON.crmsvc_welsatia.RetrieveMultipleResponse response1 = (crmON.crmsvc_welsatia.RetrieveMultipleResponse)service.Execute(efReq);
+                crmON.crmsvc_welsatia.RetrieveMultipleResponse response = (crmON.crmsvc_welsatia.RetrieveMultipleResponse)service.Execute(efReq);
 
-                 _DynamicEntities = response1.BusinessEntityCollection.BusinessEntities;
+                 _DynamicEntities = response.BusinessEntityCollection.BusinessEntities;
             }
             catch (System.Web.Services.Protocols.SoapException ex)
             {
@@ -158,14 +158,14 @@ namespace CRMON
         {
 
             string rsltFilePath = "";
-            string attachmentFileExtension = "5";
+            string attachmentTypeCode = "5";
             string downloadPath = "";
             crmON.crmsvc_welsatia.CrmService service = GetCrmService();
             Microsoft.Office.Interop.OneNote.Application oApp = new Microsoft.Office.Interop.OneNote.Application();
 
             string sep = ".";
             string fileSeparater = "/";            
-            string attachmentType = "";
+            string fileExtension = "";
 
             char[] FileSeparator = fileSeparater.ToCharArray();
 
@@ -253,9 +253,9 @@ namespace CRMON
                 string curNotebook = root.GetAttribute("path");
      
                 string[] strArry = baseAnnote.filename.Split(separtor);
-                attachmentType = strArry[strArry.Length - 1];
+                fileExtension = strArry[strArry.Length - 1];
 
-                if (attachmentType == "one")
+                if (fileExtension == "one")
                 {
                     downloadPath = curNotebook;                                       
                 }
@@ -277,7 +277,7 @@ namespace CRMON
                 attachmentId = g1.ToString();
                 System.Net.WebClient webClient = new System.Net.WebClient();
                 webClient.Credentials = System.Net.CredentialCache.DefaultCredentials;
-                string completeUri = fileDownloadURL + "?AttachmentType=" + attachmentFileExtension + "&AttachmentId=" + attachmentId;
+                string completeUri = fileDownloadURL + "?AttachmentType=" + attachmentTypeCode + "&AttachmentId=" + attachmentId;
 
                 webClient.DownloadFile(completeUri, rsltFilePath);
             }
@@ -292,7 +292,7 @@ namespace CRMON
             //Placeholder for the file name
             string fileName;
             string sep = ".";
-            string attachmentType = "";
+            string fileExtension = "";
 
             char[] separtor = sep.ToCharArray();
 
@@ -347,8 +347,8 @@ namespace CRMON
                     if (fileName != null)
                     {
                         string[] strArry = fileName.Split(separtor);
-                        attachmentType = strArry[strArry.Length - 1];
-                        if (attachmentType == "one" || attachmentType == "onepkg")
+                        fileExtension = strArry[strArry.Length - 1];
+                        if (fileExtension == "one" || fileExtension == "onepkg")
                         {
                             break;
                         }

@@ -74,11 +74,11 @@ namespace CRMON
                 // The second dimension of 4 is relied on by callers, which compute the row count
                 // as Length / 4.
                 string[,] retVal = new string[selectedRows.Count,4];
-                XmlElement field;
-                XmlElement tableCell;
-                XmlElement OE;
-                XmlElement OErow;
-                XmlElement OEtext;
+                XmlElement labelCell;
+                XmlElement valueChild;
+                XmlElement valueCell;
+                XmlElement valueChildren;
+                XmlElement valueOE;
                 string metaData;
 
                 if (selectedRows != null)
@@ -88,10 +88,10 @@ namespace CRMON
                         // Assumes each row's first cell is the label and the second cell holds an
                         // OEChildren whose first OE carries the value; another row layout would
                         // cast or dereference null here.
-                        field = (XmlElement)selectedRows[i].FirstChild;
-                        OE = (XmlElement)field.NextSibling;
-                        OErow = (XmlElement)OE.FirstChild;
-                        OEtext = (XmlElement)OErow.FirstChild;
+                        labelCell = (XmlElement)selectedRows[i].FirstChild;
+                        valueCell = (XmlElement)labelCell.NextSibling;
+                        valueChildren = (XmlElement)valueCell.FirstChild;
+                        valueOE = (XmlElement)valueChildren.FirstChild;
 
                         // Once the user has agreed to proceed, the previous-creation check is
                         // skipped for the remaining rows; the flag is reset before returning so
@@ -100,7 +100,7 @@ namespace CRMON
                         {
                             if (_WarnIfPreviouslyCreated)
                             {
-                                bool contactHasBeenCreated = _Utils.CheckForPreviousContactCreation(OEtext);
+                                bool contactHasBeenCreated = _Utils.CheckForPreviousContactCreation(valueOE);
                                 if (contactHasBeenCreated)
                                 {
                                     ExistingContact.ExistingEntityWarning ew = new ExistingContact.ExistingEntityWarning(this, callingAppName);
@@ -125,28 +125,28 @@ namespace CRMON
 
                         // Rows with an empty value cell keep all four columns null, so their label
                         // is null and no populate switch case matches it.
-                        if (OE.InnerText != "")
+                        if (valueCell.InnerText != "")
                         {
 
 
-                            retVal[i, 0] = _Utils.RemoveNonTextChars(field.InnerText).ToLower();
-                            retVal[i, 1] = OE.InnerText;
-                            retVal[i, 2] = OEtext.GetAttribute("objectID");
+                            retVal[i, 0] = _Utils.RemoveNonTextChars(labelCell.InnerText).ToLower();
+                            retVal[i, 1] = valueCell.InnerText;
+                            retVal[i, 2] = valueOE.GetAttribute("objectID");
 
                             //start getting attribute data
-                            tableCell = (XmlElement)OEtext.FirstChild;
+                            valueChild = (XmlElement)valueOE.FirstChild;
                             metaData = "";
                             // If several Meta elements exist, the last one wins.
-                            while (tableCell != null)
+                            while (valueChild != null)
                             {
-                                if (tableCell.Name == "one:Meta")
+                                if (valueChild.Name == "one:Meta")
                                 {
-                                    metaData = tableCell.GetAttribute("content").ToString();
-                                    tableCell = (XmlElement)tableCell.NextSibling;
+                                    metaData = valueChild.GetAttribute("content").ToString();
+                                    valueChild = (XmlElement)valueChild.NextSibling;
                                 }
                                 else
                                 {
-                                    tableCell = (XmlElement)tableCell.NextSibling;
+                                    valueChild = (XmlElement)valueChild.NextSibling;
                                 }
                             }
                             if (metaData != "")

@@ -43,7 +43,6 @@ namespace crmON
             for (int i = 0; i < _DynamicEntities.Length; i++)
             {
                 crmsvc_welsatia.DynamicEntity account = (crmsvc_welsatia.DynamicEntity)_DynamicEntities[i];
-                string accountId = GetAcctProperty(account, "name");
                 accountLstBx.Items.Add(GetAcctProperty(account, "name"));
             }           
         }

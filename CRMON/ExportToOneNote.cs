@@ -48,7 +48,6 @@ namespace CRMON
             /*
              * Call CRM to retreive the passed entity id
              */
-            crmON.crmsvc_welsatia.ColumnSet columns = new crmON.crmsvc_welsatia.ColumnSet();
             service.Credentials = System.Net.CredentialCache.DefaultCredentials;
 
             /*
@@ -167,11 +166,9 @@ namespace CRMON
             Microsoft.Office.Interop.OneNote.Application oApp = new Microsoft.Office.Interop.OneNote.Application();
             string oneNoteID;
 
-            string sep = ".";
             string fileExtension = "";
 
-            char[] separtor = sep.ToCharArray();
-            string[] strArry = fileName.Split(separtor);
+            string[] strArry = fileName.Split('.');
             
             fileExtension = strArry[strArry.Length - 1];
 

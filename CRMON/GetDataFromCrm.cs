@@ -74,8 +74,6 @@ namespace CRMON
         {
             GetDataFromCrm _crm = new GetDataFromCrm();
             crmON.crmsvc_welsatia.CrmService service = _crm.GetCrmService();
-            // Create the Columnset 
-            crmON.crmsvc_welsatia.ColumnSet columns = new crmON.crmsvc_welsatia.ColumnSet();
             // Build the query to retrieve all entities of the requested type
 
             crmON.crmsvc_welsatia.QueryExpression query = new crmON.crmsvc_welsatia.QueryExpression();
@@ -163,15 +161,9 @@ namespace CRMON
             crmON.crmsvc_welsatia.CrmService service = GetCrmService();
             Microsoft.Office.Interop.OneNote.Application oApp = new Microsoft.Office.Interop.OneNote.Application();
 
-            string sep = ".";
-            string fileSeparater = "/";            
             string fileExtension = "";
 
-            char[] FileSeparator = fileSeparater.ToCharArray();
-
-            char[] separtor = sep.ToCharArray(); 
-
-            string[] uriArry1 = service.Url.Split(FileSeparator);
+            string[] uriArry1 = service.Url.Split('/');
             string fileDownloadURL = "http://" + uriArry1[2] + "/Activities/Attachment/Download.aspx";
 
             service.Credentials = System.Net.CredentialCache.DefaultCredentials;
@@ -189,7 +181,7 @@ namespace CRMON
                     {
                         // Retrieve the Entity.
                         g = new Guid(GetEntityData(index, entityType.account, entityData.accountid, callingAppName));
-                        crmON.crmsvc_welsatia.account retrievedAccount = (crmON.crmsvc_welsatia.account)service.Retrieve(crmON.crmsvc_welsatia.EntityName.account.ToString(), g, new crmON.crmsvc_welsatia.AllColumns());
+                        service.Retrieve(crmON.crmsvc_welsatia.EntityName.account.ToString(), g, new crmON.crmsvc_welsatia.AllColumns());
                     }
                     catch (System.Web.Services.Protocols.SoapException ex)
                     {
@@ -201,7 +193,7 @@ namespace CRMON
                     try
                     {
                         g = new Guid(GetEntityData(index, entityType.contact, entityData.contactid, callingAppName));
-                        crmON.crmsvc_welsatia.contact retrievedContact = (crmON.crmsvc_welsatia.contact)service.Retrieve(crmON.crmsvc_welsatia.EntityName.contact.ToString(), g, columns);
+                        service.Retrieve(crmON.crmsvc_welsatia.EntityName.contact.ToString(), g, columns);
                     }
                     catch (System.Web.Services.Protocols.SoapException ex)
                     {
@@ -217,7 +209,7 @@ namespace CRMON
         
             crmON.crmsvc_welsatia.WhoAmIRequest who = new crmON.crmsvc_welsatia.WhoAmIRequest();
 
-           crmON.crmsvc_welsatia.WhoAmIResponse retval = (crmON.crmsvc_welsatia.WhoAmIResponse)service.Execute(who); 
+           service.Execute(who); 
 
             //return the one note annotation if it has a filename.
             crmON.crmsvc_welsatia.annotation baseAnnote = GetOneNoteAnnotation(service, g, callingAppName);
@@ -232,9 +224,6 @@ namespace CRMON
 
             if (baseAnnote != null && baseAnnote.filename != null)
             {
-                crmON.crmsvc_welsatia.Key ak = baseAnnote.annotationid;
-
-
                 oApp.GetHierarchy("", Microsoft.Office.Interop.OneNote.HierarchyScope.hsSections, out hierarchy);
 
                 // Get the defaults saved location.                               
@@ -252,7 +241,7 @@ namespace CRMON
 
                 string curNotebook = root.GetAttribute("path");
      
-                string[] strArry = baseAnnote.filename.Split(separtor);
+                string[] strArry = baseAnnote.filename.Split('.');
                 fileExtension = strArry[strArry.Length - 1];
 
                 if (fileExtension == "one")
@@ -273,8 +262,7 @@ namespace CRMON
                 }
 
 
-                Guid g1 = (Guid)ak.Value; ;
-                attachmentId = g1.ToString();
+                attachmentId = baseAnnote.annotationid.Value.ToString();
                 System.Net.WebClient webClient = new System.Net.WebClient();
                 webClient.Credentials = System.Net.CredentialCache.DefaultCredentials;
                 string completeUri = fileDownloadURL + "?AttachmentType=" + attachmentTypeCode + "&AttachmentId=" + attachmentId;
@@ -291,10 +279,7 @@ namespace CRMON
         {
             //Placeholder for the file name
             string fileName;
-            string sep = ".";
             string fileExtension = "";
-
-            char[] separtor = sep.ToCharArray();
 
             service.Credentials = System.Net.CredentialCache.DefaultCredentials;
 
@@ -346,7 +331,7 @@ namespace CRMON
                     
                     if (fileName != null)
                     {
-                        string[] strArry = fileName.Split(separtor);
+                        string[] strArry = fileName.Split('.');
                         fileExtension = strArry[strArry.Length - 1];
                         if (fileExtension == "one" || fileExtension == "onepkg")
                         {

@@ -141,7 +141,7 @@ namespace CRMON
                             {
                                 if (valueChild.Name == "one:Meta")
                                 {
-                                    metaData = valueChild.GetAttribute("content").ToString();
+                                    metaData = valueChild.GetAttribute("content");
                                     valueChild = (XmlElement)valueChild.NextSibling;
                                 }
                                 else

@@ -256,8 +256,7 @@ namespace CRMON
             //Execute the request.
             CreateResponse created = (CreateResponse)service.Execute(create);
 
-            Guid newAnnotationId = created.id;
-            return newAnnotationId;
+            return created.id;
         }
 
         #region Populate Contact Fields
@@ -896,11 +895,9 @@ namespace CRMON
                     break;
             }
             //get the filename
-            string parseChar = "\\";
-            char[] splitter = parseChar.ToCharArray();
             // Keeps the text after the last backslash; for C:\temp\mail.msg the name is mail.msg.
             // A path with forward slashes only is kept whole.
-            string[] splitArray = filePath.Split(splitter);
+            string[] splitArray = filePath.Split('\\');
             string fileName = splitArray[splitArray.Length - 1];
 
             // The annotation must exist before the upload request, which refers to it by ID.
@@ -924,7 +921,7 @@ namespace CRMON
             upldReq.MimeType = "message/rfc822";
             upldReq.Base64Data = base64blockstring;
 
-            UploadFromBase64DataAnnotationResponse upldRes = (UploadFromBase64DataAnnotationResponse)service.Execute(upldReq);
+            service.Execute(upldReq);
             _Utils.ShowMessage("Notes successfully uploaded!", MessageBoxIcon.Information, callingAppName);
             // The upload has already succeeded here, so the local copy is removed; callers must
             // not expect the file afterwards.

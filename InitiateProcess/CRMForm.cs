@@ -47,7 +47,7 @@ namespace InitiateProcess
         private void createContactBttn_Click(object sender, EventArgs e)
         {
             bool success = false;
-            Guid contactId = new Guid("{00000000-0000-0000-0000-000000000000}");
+            Guid contactId = Guid.Empty;
 
             string[,] onContact = _OnCrm.GetEntityFromOneNote(true, _AppName);
 
@@ -383,7 +383,7 @@ namespace InitiateProcess
 
                 Customer customer = new Customer();
                 customer.Value = associateAccountId;
-                customer.type = (EntityName.account).ToString();
+                customer.type = EntityName.account.ToString();
 
                 crmContact.parentcustomerid = customer;
 
